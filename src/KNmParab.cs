@@ -16,7 +16,7 @@ namespace KNmParabBD
     {
         /// <summary>
         /// Session channel created by Set_Appserver and replaced on every reconnect; the replaced
-        /// channel is not closed here.
+        /// channel is aborted.
         /// </summary>
         private IKNmParabWCF com;
         /// <summary>
@@ -545,18 +545,18 @@ namespace KNmParabBD
             }
             catch (CommunicationException exception2)
             {
-                // Communication failures and timeouts are not thrown here: the client gets 0, a
-                // data value of 0 and the error text. InicializaServer therefore treats these as
-                // success, because only 1 is thrown.
+                // Communication failures and timeouts are not thrown here: the client gets 1, a
+                // data value of 0 and the error text, the same as a failed login, which
+                // InicializaServer throws.
                 p_data_out = 0;
                 p_txtError = exception2.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException exception3)
             {
                 p_data_out = 0;
                 p_txtError = exception3.Message;
-                return 0;
+                return 1;
             }
             catch (Exception exception4)
             {
@@ -568,6 +568,10 @@ namespace KNmParabBD
         {
             this.g_valueA = valueA;
             this.g_valueB = valueB;
+            if (this.com != null)
+            {
+                ((IClientChannel) this.com).Abort();
+            }
             // Each call opens a new channel. Earlier session state, including the selected
             // company, is not carried over, which is why InicializaServer logs in again.
             this.com = new ServiceWrapper<IKNmParabWCF>(valueA, valueB).Channel;

@@ -4,6 +4,7 @@ namespace KNmParabBD.Tests
     using System;
     using System.Net;
     using System.Net.Sockets;
+    using System.Reflection;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
     using Xunit;
@@ -61,6 +62,9 @@ namespace KNmParabBD.Tests
             Assert.Equal(0, this.Login("ana", out dataOut, out error));
             Assert.Equal(new object[] { "ana" }, dataOut);
             Assert.Equal("", error);
+            this.ReopenHost();
+            Assert.Equal(1, this.Login("ana", out dataOut, out error));
+            Assert.NotEqual("", error);
         }
 
         [Fact]
@@ -115,11 +119,13 @@ namespace KNmParabBD.Tests
         public void LostSessionReconnectsLogsInAgainAndRetries()
         {
             this.LoginAs("ana", "EMP01");
+            IClientChannel lost = (IClientChannel)typeof(KNmParab).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this.client);
             this.ReopenHost();
             object dataOut;
             string error;
             Assert.Equal(1, this.client.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal(new object[] { null, "select 1" }, dataOut);
+            Assert.Equal(CommunicationState.Closed, lost.State);
         }
 
         [Fact]
