@@ -47,10 +47,9 @@ namespace KNmParabBD
         {
             try
             {
-                object obj3 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result is returned to COM as DBNull so the client receives a variant
                 // instead of an empty object.
-                return ((obj3 == null) ? DBNull.Value : obj3);
+                return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (FaultException exception)
             {
@@ -61,14 +60,12 @@ namespace KNmParabBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object obj2 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return ((obj2 == null) ? DBNull.Value : obj2);
+                return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object obj4 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return ((obj4 == null) ? DBNull.Value : obj4);
+                return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
             }
             catch (Exception exception2)
             {
@@ -225,11 +222,11 @@ namespace KNmParabBD
             }
             try
             {
-                object obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 // Params is reset to an empty string after every successful call; parameter values
                 // the server changes in objArray are never copied back to the caller.
                 Params = "";
-                return obj2;
+                return result;
             }
             catch (FaultException exception)
             {
@@ -238,16 +235,16 @@ namespace KNmParabBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 Params = "";
-                return obj3;
+                return result;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object obj4 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
                 Params = "";
-                return obj4;
+                return result;
             }
             catch (Exception exception2)
             {
@@ -393,11 +390,11 @@ namespace KNmParabBD
             object[] pDatain;
             try
             {
-                object[] objArray4;
+                object[] pDataout;
                 pDatain = (object[])pDataIN;
-                int num2 = this.com.EjecutarSQL(pDatain, out objArray4, out pStError);
-                pDataOUT = objArray4;
-                return num2;
+                int result = this.com.EjecutarSQL(pDatain, out pDataout, out pStError);
+                pDataOUT = pDataout;
+                return result;
             }
             catch (FaultException exception)
             {
@@ -406,18 +403,18 @@ namespace KNmParabBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object[] pDataout = (object[])pDataIN;
-                int num4 = this.com.EjecutarSQL(pDataout, out pDataout, out pStError);
-                pDataOUT = pDataout;
-                return num4;
+                object[] data = (object[])pDataIN;
+                int result = this.com.EjecutarSQL(data, out data, out pStError);
+                pDataOUT = data;
+                return result;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object[] objArray3 = (object[])pDataIN;
-                int num8 = this.com.EjecutarSQL(objArray3, out objArray3, out pStError);
-                pDataOUT = objArray3;
-                return num8;
+                object[] data = (object[])pDataIN;
+                int result = this.com.EjecutarSQL(data, out data, out pStError);
+                pDataOUT = data;
+                return result;
             }
             catch (Exception exception4)
             {
@@ -483,10 +480,10 @@ namespace KNmParabBD
             }
             try
             {
-                object[] objArray;
-                int num = this.com.Generic(pDatain, out objArray);
-                pDataOUT = objArray;
-                return num;
+                object[] pDataout;
+                int result = this.com.Generic(pDatain, out pDataout);
+                pDataOUT = pDataout;
+                return result;
             }
             catch (FaultException exception)
             {
@@ -515,8 +512,7 @@ namespace KNmParabBD
         private void InicializaServer()
         {
             this.Set_Appserver(this.g_valueA, this.g_valueB);
-            int num = this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror);
-            if (num == 1)
+            if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
             {
                 throw new COMException(this.g_Txterror);
             }
@@ -534,10 +530,10 @@ namespace KNmParabBD
                 // for later reconnects.
                 this.g_data_in = p_data_in;
                 object[] pDatain = (object[])p_data_in;
-                object[] objArray2;
-                int num = this.com.ProgramLogin(pDatain, out objArray2, out p_txtError);
-                p_data_out = objArray2;
-                return num;
+                object[] pDataout;
+                int result = this.com.ProgramLogin(pDatain, out pDataout, out p_txtError);
+                p_data_out = pDataout;
+                return result;
             }
             catch (FaultException exception)
             {
