@@ -210,8 +210,8 @@ namespace KNmParabBD
                 Params = "";
             }
             // A scalar parameter is wrapped into a one-element array; an existing object[] passes
-            // through unchanged. The DBNull test is redundant after the line above.
-            if ((Params is object[]) && !(Params is DBNull))
+            // through unchanged.
+            if (Params is object[])
             {
                 objArray = (object[])Params;
             }
