@@ -27,11 +27,11 @@ namespace KNmParabBD
         private object g_data_out;
         private string g_Txterror;
         /// <summary>
-        /// Connection arguments from Set_Appserver, reused by InicializaServer to rebuild the
+        /// Host and port from Set_Appserver, reused by InicializaServer to rebuild the
         /// channel.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         /// <summary>
         /// Text appended to COM errors on timeouts and, in some methods, on communication failures,
         /// in place of the WCF message.
@@ -511,7 +511,7 @@ namespace KNmParabBD
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_host, this.g_port);
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
             {
                 throw new COMException(this.g_Txterror);
@@ -562,8 +562,8 @@ namespace KNmParabBD
 
         public void Set_Appserver(string valueA, string valueB)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_host = valueA;
+            this.g_port = valueB;
             if (this.com != null)
             {
                 ((IClientChannel) this.com).Abort();

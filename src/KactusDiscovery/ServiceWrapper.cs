@@ -4,13 +4,13 @@ namespace KactusDiscovery
 
     /// <summary>
     /// Opens a session channel of contract T on the application server at
-    /// net.tcp://valueA:valueB/{name of T}, where valueA is the host and valueB the port.
+    /// net.tcp://host:port/{name of T}.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + host + ":" + port + "/" + typeof(T).Name);
             this.Channel = factory.CreateChannel();
         }
 
